@@ -195,6 +195,37 @@ namespace tregasm
 
             public static void j()
             {}
+
+            /// <summary>
+            /// tregasm File.dll registers the assembly, tregasm -u File.dll unregisters it; exits 0 on
+            /// success, 1 on failure and 2 on a usage error.
+            /// </summary>
+            public static int Main(string[] Args)
+            {
+                int Result = 2;
+                bool Unregister = Args.Length == 2 && Args[0] == "-u";
+                if (Unregister || (Args.Length == 1 && Args[0] != "-u"))
+                {
+                    string FileName = System.IO.Path.GetFullPath(Args[Args.Length - 1]);
+                    string Outcome;
+                    try
+                    {
+                        if (Unregister ? RegAsm.Units.RegAsm.UnregisterAssembly(FileName, null) : RegAsm.Units.RegAsm.RegisterAssembly(FileName, null))
+                            Outcome = "succeeded";
+                        else
+                            Outcome = "failed";
+                    }
+                    catch (System.Exception E)
+                    {
+                        Outcome = "failed: " + E.Message;
+                    }
+                    System.Console.WriteLine("{0}: {1} {2}", FileName, Unregister ? "unregistration" : "registration", Outcome);
+                    Result = Outcome == "succeeded" ? 0 : 1;
+                }
+                else
+                    System.Console.Error.WriteLine("Usage: tregasm [-u] File.dll");
+                return Result;
+            }
         }
     }
 }

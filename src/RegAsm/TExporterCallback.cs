@@ -113,6 +113,8 @@ namespace RegAsm
         [System.Runtime.InteropServices.ComVisible(false)]
         protected internal class TExporterCallbackMeta : __na21253d601aa31a4612b438b
         {
+            internal static TExporterCallbackMeta f;
+
             public TExporterCallbackMeta()
             {
                 FInstanceTypeHandle = typeof(TExporterCallback).TypeHandle;

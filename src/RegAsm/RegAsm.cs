@@ -197,8 +197,7 @@ namespace tregasm
             {}
 
             /// <summary>
-            /// tregasm File.dll registers the assembly, tregasm -u File.dll unregisters it; exits 0 on
-            /// success, 1 on failure and 2 on a usage error.
+            /// tregasm [-u] File.dll; exits 0 on success, 1 on failure, 2 on a usage error.
             /// </summary>
             public static int Main(string[] Args)
             {

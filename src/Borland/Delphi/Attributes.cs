@@ -2,9 +2,7 @@ using System;
 
 namespace Borland.Delphi
 {
-    /// <summary>
-    /// Names the type alias that a return value is declared with, such as a class reference type.
-    /// </summary>
+    // The type alias that a value is declared with, such as a class reference type.
     [AttributeUsage(AttributeTargets.ReturnValue | AttributeTargets.Parameter | AttributeTargets.Field)]
     public sealed class TAliasTypeAttribute : Attribute
     {
@@ -16,9 +14,7 @@ namespace Borland.Delphi
         }
     }
 
-    /// <summary>
-    /// Marks a method with its kind; 4 is a class method that takes its metaclass as Self.
-    /// </summary>
+    // A method's kind; 4 is a class method that takes its metaclass as Self.
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class TMethodAttribute : Attribute
     {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace Borland.Delphi
@@ -11,9 +10,6 @@ namespace Borland.Delphi
     {
         protected internal RuntimeTypeHandle FInstanceTypeHandle;
 
-        /// <summary>
-        /// Creates an instance of the class this metaclass stands for.
-        /// </summary>
         public virtual object __n44d8890f883820620ec58307()
         {
             object Result = Activator.CreateInstance(Type.GetTypeFromHandle(FInstanceTypeHandle), true);
@@ -26,39 +22,24 @@ namespace Borland.Delphi
     /// </summary>
     public static class TObjectHelper
     {
-        private static readonly Dictionary<Type, __na21253d601aa31a4612b438b> Metaclasses = new Dictionary<Type, __na21253d601aa31a4612b438b>();
+        private const BindingFlags AnyMember = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase;
 
         private static Type InstanceType(__na21253d601aa31a4612b438b Self)
         {
             return Type.GetTypeFromHandle(Self.FInstanceTypeHandle);
         }
 
-        /// <summary>
-        /// The class's single metaclass instance: the static field f of its nested metaclass, or,
-        /// for a class that has none, one made here once.
-        /// </summary>
+        // The static field f of the class's nested metaclass; a class without one gets a new one.
         private static __na21253d601aa31a4612b438b ClassOf(Type AType)
         {
-            __na21253d601aa31a4612b438b Result;
-            lock (Metaclasses)
+            __na21253d601aa31a4612b438b Result = new __na21253d601aa31a4612b438b();
+            Result.FInstanceTypeHandle = AType.TypeHandle;
+            foreach (Type Nested in AType.GetNestedTypes(AnyMember))
             {
-                if (!Metaclasses.TryGetValue(AType, out Result))
+                if (Nested.IsSubclassOf(typeof(__na21253d601aa31a4612b438b)))
                 {
-                    foreach (Type Nested in AType.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic))
-                    {
-                        FieldInfo Field = Nested.GetField("f", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (Nested.IsSubclassOf(typeof(__na21253d601aa31a4612b438b)) && Field != null)
-                        {
-                            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(Nested.TypeHandle);
-                            Result = (__na21253d601aa31a4612b438b)Field.GetValue(null);
-                        }
-                    }
-                    if (Result == null)
-                    {
-                        Result = new __na21253d601aa31a4612b438b();
-                        Result.FInstanceTypeHandle = AType.TypeHandle;
-                    }
-                    Metaclasses[AType] = Result;
+                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(Nested.TypeHandle);
+                    Result = (__na21253d601aa31a4612b438b)Nested.GetField("f", AnyMember).GetValue(null);
                 }
             }
             return Result;
@@ -66,9 +47,8 @@ namespace Borland.Delphi
 
         public static void Free(object Self)
         {
-            IDisposable Disposable = Self as IDisposable;
-            if (Disposable != null)
-                Disposable.Dispose();
+            if (Self is IDisposable)
+                ((IDisposable)Self).Dispose();
         }
 
         public static __na21253d601aa31a4612b438b ClassType(object Self)
@@ -104,7 +84,7 @@ namespace Borland.Delphi
 
         public static MemberInfo MethodAddress(__na21253d601aa31a4612b438b Self, string AName)
         {
-            MemberInfo[] Methods = InstanceType(Self).GetMember(AName, MemberTypes.Method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.IgnoreCase);
+            MemberInfo[] Methods = InstanceType(Self).GetMember(AName, MemberTypes.Method, AnyMember);
             return Methods.Length == 0 ? null : Methods[0];
         }
 
@@ -113,27 +93,20 @@ namespace Borland.Delphi
             return ACode != null && ACode.DeclaringType.IsAssignableFrom(InstanceType(Self)) ? ACode.Name : string.Empty;
         }
 
-        /// <summary>
-        /// The field of that name, through which its value is read and written; null when there is none.
-        /// </summary>
+        // The field, through which its value is read and written.
         public static object FieldAddress(object Self, string AName)
         {
-            return Self.GetType().GetField(AName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase);
+            return Self.GetType().GetField(AName, AnyMember);
         }
 
-        /// <summary>
-        /// Hands the message to the object's DefaultHandler(ref object) where it has one; an object
-        /// without a handler ignores it.
-        /// </summary>
+        // Hands the message to the object's DefaultHandler, where it has one.
         public static void Dispatch(object Self, ref object Message)
         {
-            MethodInfo Handler = Self.GetType().GetMethod("DefaultHandler", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[] { typeof(object).MakeByRefType() }, null);
+            object[] Args = new object[] { Message };
+            MethodInfo Handler = Self.GetType().GetMethod("DefaultHandler", AnyMember, null, new Type[] { typeof(object).MakeByRefType() }, null);
             if (Handler != null)
-            {
-                object[] Args = new object[] { Message };
                 Handler.Invoke(Self, Args);
-                Message = Args[0];
-            }
+            Message = Args[0];
         }
     }
 }

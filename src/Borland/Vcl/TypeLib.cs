@@ -4,10 +4,7 @@ using System.Runtime.InteropServices.ComTypes;
 
 namespace Borland.Vcl
 {
-    /// <summary>
-    /// Marks an import's int return value as an HRESULT: zero is S_OK, negative values are
-    /// failures.
-    /// </summary>
+    // Marks an import's int result as an HRESULT: zero is S_OK, negative values are failures.
     [AttributeUsage(AttributeTargets.ReturnValue)]
     public sealed class HRESULTAttribute : Attribute
     {
@@ -31,9 +28,7 @@ namespace Borland.Vcl
         public ushort wLibFlags;
     }
 
-    /// <summary>
-    /// oleaut32's ITypeLib; native code calls it by vtable slot, so the methods keep their order.
-    /// </summary>
+    // oleaut32's interfaces, called by vtable slot: the methods keep their order.
     [ComImport]
     [Guid("00020402-0000-0000-C000-000000000046")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -50,14 +45,11 @@ namespace Borland.Vcl
         void GetDocumentation(int index, out string strName, out string strDocString, out int dwHelpContext, out string strHelpFile);
         [return: MarshalAs(UnmanagedType.Bool)]
         bool IsName([MarshalAs(UnmanagedType.LPWStr)] string szNameBuf, int lHashVal);
-        void FindName([MarshalAs(UnmanagedType.LPWStr)] string szNameBuf, int lHashVal, [MarshalAs(UnmanagedType.LPArray), Out] ITypeInfo[] ppTInfo, [MarshalAs(UnmanagedType.LPArray), Out] int[] rgMemId, ref short pcFound);
+        void FindName([MarshalAs(UnmanagedType.LPWStr)] string szNameBuf, int lHashVal, IntPtr ppTInfo, IntPtr rgMemId, ref short pcFound);
         [PreserveSig]
         void ReleaseTLibAttr(IntPtr pTLibAttr);
     }
 
-    /// <summary>
-    /// oleaut32's ICreateTypeLib, in vtable order; SaveAllChanges writes the library to its file.
-    /// </summary>
     [ComImport]
     [Guid("00020406-0000-0000-C000-000000000046")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

@@ -1,8 +1,7 @@
 namespace Borland.Delphi.Units
 {
 	/// <summary>
-	/// The RTL System unit: every other unit runs its static constructor first. Inside this
-	/// namespace System names this class, so the framework is reached as global::System.
+	/// The RTL System unit, which every other unit initializes first.
 	/// </summary>
 	internal sealed class System
 	{

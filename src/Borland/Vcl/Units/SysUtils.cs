@@ -2,9 +2,6 @@ namespace Borland.Vcl.Units
 {
 	internal sealed class SysUtils
 	{
-		/// <summary>
-		/// The System unit initializes first, then this unit's own initialization d().
-		/// </summary>
 		static SysUtils()
 		{
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);

@@ -206,20 +206,18 @@ namespace tregasm
                 if (Unregister || (Args.Length == 1 && Args[0] != "-u"))
                 {
                     string FileName = System.IO.Path.GetFullPath(Args[Args.Length - 1]);
-                    string Outcome;
+                    string Reason = "";
+                    bool Succeeded = false;
                     try
                     {
-                        if (Unregister ? RegAsm.Units.RegAsm.UnregisterAssembly(FileName, null) : RegAsm.Units.RegAsm.RegisterAssembly(FileName, null))
-                            Outcome = "succeeded";
-                        else
-                            Outcome = "failed";
+                        Succeeded = Unregister ? RegAsm.Units.RegAsm.UnregisterAssembly(FileName, null) : RegAsm.Units.RegAsm.RegisterAssembly(FileName, null);
                     }
                     catch (System.Exception E)
                     {
-                        Outcome = "failed: " + E.Message;
+                        Reason = ": " + E.Message;
                     }
-                    System.Console.WriteLine("{0}: {1} {2}", FileName, Unregister ? "unregistration" : "registration", Outcome);
-                    Result = Outcome == "succeeded" ? 0 : 1;
+                    System.Console.WriteLine("{0}: {1} {2}{3}", FileName, Unregister ? "unregistration" : "registration", Succeeded ? "succeeded" : "failed", Reason);
+                    Result = Succeeded ? 0 : 1;
                 }
                 else
                     System.Console.Error.WriteLine("Usage: tregasm [-u] File.dll");

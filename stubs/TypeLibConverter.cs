@@ -18,13 +18,14 @@ namespace System.Runtime.InteropServices
         public object ConvertAssemblyToTypeLib(Assembly assembly, string strTypeLibName, TypeLibExporterFlags flags, ITypeLibExporterNotifySink notifySink)
         {
             ExportedTypeLib Result = new ExportedTypeLib();
+            Version AssemVersion = assembly.GetName().Version;
             object[] GuidAttrs = assembly.GetCustomAttributes(typeof(GuidAttribute), false);
             if (GuidAttrs.Length != 0)
                 Result.Attr.guid = new System.Guid(((GuidAttribute)GuidAttrs[0]).Value);
             else
                 Result.Attr.guid = new System.Guid(Security.Cryptography.MD5.Create().ComputeHash(Text.Encoding.UTF8.GetBytes(assembly.FullName)));
-            Result.Attr.wMajorVerNum = (ushort)assembly.GetName().Version.Major;
-            Result.Attr.wMinorVerNum = (ushort)assembly.GetName().Version.Minor;
+            Result.Attr.wMajorVerNum = (ushort)AssemVersion.Major;
+            Result.Attr.wMinorVerNum = (ushort)AssemVersion.Minor;
             Result.Attr.syskind = 1;
             Result.FileName = strTypeLibName;
             return Result;

@@ -32,16 +32,16 @@ namespace Borland.Delphi
         // The static field f of the class's nested metaclass; a class without one gets a new one.
         private static __na21253d601aa31a4612b438b ClassOf(Type AType)
         {
-            __na21253d601aa31a4612b438b Result = new __na21253d601aa31a4612b438b();
-            Result.FInstanceTypeHandle = AType.TypeHandle;
             foreach (Type Nested in AType.GetNestedTypes(AnyMember))
             {
                 if (Nested.IsSubclassOf(typeof(__na21253d601aa31a4612b438b)))
                 {
                     System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(Nested.TypeHandle);
-                    Result = (__na21253d601aa31a4612b438b)Nested.GetField("f", AnyMember).GetValue(null);
+                    return (__na21253d601aa31a4612b438b)Nested.GetField("f", AnyMember).GetValue(null);
                 }
             }
+            __na21253d601aa31a4612b438b Result = new __na21253d601aa31a4612b438b();
+            Result.FInstanceTypeHandle = AType.TypeHandle;
             return Result;
         }
 

@@ -13,7 +13,7 @@ namespace RegAsm
 		public sealed class RegAsm
 		{
 			/// <summary>
-			/// Dependent units initialize in this order, then this unit's own initialization i();
+			/// Dependent units initialize in this order, then this unit's own Initialize();
 			/// both the ActiveX and Windows units must be ready before any interop call.
 			/// </summary>
 			static RegAsm()
@@ -23,7 +23,7 @@ namespace RegAsm
                 RuntimeHelpers.RunClassConstructor(typeof(ActiveX).TypeHandle);
                 RuntimeHelpers.RunClassConstructor(typeof(Windows).TypeHandle);
                 RuntimeHelpers.RunClassConstructor(typeof(SysUtils).TypeHandle);
-                i();
+                Initialize();
             }
 
             /// <summary>
@@ -172,7 +172,7 @@ namespace RegAsm
                 return Result;
             }
 
-            public static void i() {}
+            public static void Initialize() {}
         }
     }
 }
@@ -184,16 +184,16 @@ namespace tregasm
 		public sealed class tregasm
 		{
 			/// <summary>
-			/// Initializes the RTL System unit, then RegAsm, then runs j().
+			/// Initializes the RTL System unit, then RegAsm, then runs Initialize().
 			/// </summary>
 			static tregasm()
 			{
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(RegAsm.Units.RegAsm).TypeHandle);
-                j();
+                Initialize();
             }
 
-            public static void j()
+            public static void Initialize()
             {}
 
             /// <summary>

@@ -7,10 +7,10 @@ namespace Borland.Delphi.Units
 	{
 		static System()
 		{
-            a();
+            Initialize();
         }
 
-        internal static void a()
+        internal static void Initialize()
         {}
     }
 }

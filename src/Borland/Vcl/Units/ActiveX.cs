@@ -37,7 +37,7 @@ namespace Borland.Vcl.Units
 
 		/// <summary>
 		/// Runs the static constructors of the units this unit depends on, in order, before its own
-		/// initialization g().
+		/// Initialize().
 		/// </summary>
 		static ActiveX()
 		{
@@ -45,10 +45,10 @@ namespace Borland.Vcl.Units
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Messages).TypeHandle);
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Windows).TypeHandle);
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Types).TypeHandle);
-            g();
+            Initialize();
         }
 
-        internal static void g()
+        internal static void Initialize()
         {}
 
         /// <summary>

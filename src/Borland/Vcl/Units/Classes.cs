@@ -5,10 +5,10 @@ namespace Borland.Vcl.Units
 		static Classes()
 		{
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
-            e();
+            Initialize();
         }
 
-        internal static void e()
+        internal static void Initialize()
         {}
     }
 }

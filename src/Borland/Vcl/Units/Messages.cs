@@ -5,10 +5,10 @@ namespace Borland.Vcl.Units
 		static Messages()
 		{
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
-            c();
+            Initialize();
         }
 
-        internal static void c()
+        internal static void Initialize()
         {}
     }
 }

@@ -5,10 +5,10 @@ namespace Borland.Vcl.Units
 		static SysUtils()
 		{
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
-            d();
+            Initialize();
         }
 
-        internal static void d()
+        internal static void Initialize()
         {}
 
         internal static bool FileExists([System.Runtime.InteropServices.In]string FileName)

@@ -5,10 +5,10 @@ namespace Borland.Vcl.Units
 		static Types()
 		{
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
-            b();
+            Initialize();
         }
 
-        internal static void b()
+        internal static void Initialize()
         {}
     }
 }

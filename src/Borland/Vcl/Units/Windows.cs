@@ -7,16 +7,16 @@ namespace Borland.Vcl.Units
 	internal sealed class Windows
 	{
 		/// <summary>
-		/// Dependent units initialize first, then this unit's own initialization h().
+		/// Dependent units initialize first, then this unit's own Initialize().
 		/// </summary>
 		static Windows()
 		{
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Types).TypeHandle);
-            h();
+            Initialize();
         }
 
-        internal static void h()
+        internal static void Initialize()
         {}
     }
 }

@@ -63,7 +63,7 @@ namespace RegAsm
                 TLib = converter.ConvertAssemblyToTypeLib(Assem, TypeLibName, System.Runtime.InteropServices.TypeLibExporterFlags.OnlyReferenceRegistered, callback) as ITypeLib;
                 if (TLib != null)
                 {
-                    createTypeLib = (object)TLib as ICreateTypeLib;
+                    createTypeLib = TLib as ICreateTypeLib;
                     // The exported library exists only in memory until SaveAllChanges writes it to
                     // TypeLibName; RegisterTypeLib needs the file on disk.
                     createTypeLib.SaveAllChanges();
@@ -133,7 +133,7 @@ namespace RegAsm
                         // RegisterAssembly returns false, the whole method still returns true;
                         // otherwise the result is the type library step's result. For example,
                         // C:\x\Foo.dll gets C:\x\Foo.tlb.
-                        if ((rs == null || !rs.RegisterAssembly(Asm, System.Runtime.InteropServices.AssemblyRegistrationFlags.None)) || RegisterTypeLib(Asm, SysUtils.ChangeFileExt(FileName, ".tlb")))
+                        if (!rs.RegisterAssembly(Asm, System.Runtime.InteropServices.AssemblyRegistrationFlags.None) || RegisterTypeLib(Asm, SysUtils.ChangeFileExt(FileName, ".tlb")))
                         {
                             Result = true;
                         }
@@ -164,7 +164,7 @@ namespace RegAsm
                     rs = new System.Runtime.InteropServices.RegistrationServices();
                     // Same short-circuit as registration: the .tlb next to the assembly is
                     // unregistered only after UnregisterAssembly succeeds.
-                    if ((rs == null || !rs.UnregisterAssembly(Asm)) || UnregisterTypeLib(Asm, SysUtils.ChangeFileExt(FileName, ".tlb")))
+                    if (!rs.UnregisterAssembly(Asm) || UnregisterTypeLib(Asm, SysUtils.ChangeFileExt(FileName, ".tlb")))
                     {
                         Result = true;
                     }
